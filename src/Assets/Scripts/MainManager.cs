@@ -317,7 +317,7 @@ public class MainManager : MonoBehaviour
 
             using (WebClient client = new WebClient())
             {
-                string version = client.DownloadStringTaskAsync("https://updates.example/SchoolApp/Data/version.txt").Result.Trim();
+                string version = (await client.DownloadStringTaskAsync("https://updates.example/SchoolApp/Data/version.txt")).Trim();
 
                 string[] currentVersion = Application.version.Split(Convert.ToChar("."));
                 string[] downloadedVersion = version.Split(Convert.ToChar("."));

@@ -8,7 +8,7 @@ public class CreditsManager : MonoBehaviour
 
     void Start()
     {
-        txt_credits.text = File.ReadAllText(Application.dataPath + "\\Datenschutzerklärung.txt")
+        txt_credits.text = File.ReadAllText(Application.dataPath + "/Datenschutzerklärung.txt")
             .Replace("<sm>", "<smallcaps>")
             .Replace("</sm>", "</smallcaps>")
             .Replace("<uc>", "<uppercase>")

@@ -349,7 +349,7 @@ public class CalendarManager : MonoBehaviour
 
             if (AccountManager.settings.schoolCalendar.compactMode) text = currentDate.ToShortDateString();
             else text += ", " + currentDate.ToShortDateString();
-            if (AccountManager.settings.userdata.language == LanguageManager.Language.Deutsch)
+            if (AccountManager.settings.userdata.language == AccountManager.Languages.deutsch)
             {
                 text = text.Replace("Monday", "Montag");
                 text = text.Replace("Tuesday", "Dienstag");
@@ -1149,5 +1149,6 @@ public class CalendarManager : MonoBehaviour
 
     public void DeleteCalendarData()
     {
+        Calendar.DeleteCalendarData();
     }
 }

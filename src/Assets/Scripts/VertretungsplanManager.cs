@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class VertretungsplanManager : MonoBehaviour
+{
+    public static bool vertretungsplanIsLoaded;
+}
