@@ -782,11 +782,11 @@ public class CalendarManager : MonoBehaviour
         toggle_EventIsDone.isOn = AccountManager.settings.schoolCalendar.calendarEventsDone.Contains(ev.id);
         toggle_EventIsDone.onValueChanged.AddListener((_) => { SetEventDone(ev.id); });
 
-        StartCoroutine(Refresh(InformationScreen.GetComponentInChildren<VerticalLayoutGroup>()));
-        StartCoroutine(Refresh(InformationScreen.GetComponentInChildren<VerticalLayoutGroup>()));
-        StartCoroutine(Refresh(InformationScreen.GetComponentInChildren<VerticalLayoutGroup>()));
-        StartCoroutine(Refresh(InformationScreen.GetComponentInChildren<VerticalLayoutGroup>()));
         InformationScreen.SetActive(true);
+        StartCoroutine(Refresh(InformationScreen.GetComponentInChildren<VerticalLayoutGroup>()));
+        StartCoroutine(Refresh(InformationScreen.GetComponentInChildren<VerticalLayoutGroup>()));
+        StartCoroutine(Refresh(InformationScreen.GetComponentInChildren<VerticalLayoutGroup>()));
+        StartCoroutine(Refresh(InformationScreen.GetComponentInChildren<VerticalLayoutGroup>()));
     }
 
     public void SetEventDone(string id)
