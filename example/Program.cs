@@ -107,6 +107,7 @@ public static class Program
         Button button = Resources.FindObjectsOfTypeAll<Button>().Where(b => b.gameObject.activeInHierarchy && b.enabled)
             .FirstOrDefault(b => b.name == text || b.GetComponentsInChildren<TMP_Text>().Any(t => t.text == text))
             ?? throw new ArgumentException("No active button " + text);
+        EventSystem.current.SetSelectedGameObject(button.gameObject);
         button.onClick.Invoke();
     }
 
@@ -134,10 +135,12 @@ public static class Program
     }
 
     /// <summary>
-    /// The user types into an input field, sets a toggle, slider or dropdown, or a button shows or hides a screen.
+    /// The user types into an input field, sets a toggle, slider or dropdown (selecting it), or a button shows or hides a screen.
     /// </summary>
     static void Set(object target, string value)
     {
+        if (target is Selectable clicked)
+            EventSystem.current.SetSelectedGameObject(clicked.gameObject);
         switch (target)
         {
             case TMP_InputField input:
@@ -161,7 +164,7 @@ public static class Program
     }
 
     /// <summary>
-    /// Component.Method [argument]: a button or persistent listener calls that handler.
+    /// Component.Method [argument]: a button or persistent listener calls that handler. The click takes the selection.
     /// </summary>
     static void Call(string path, string argument)
     {
@@ -172,6 +175,7 @@ public static class Program
             .FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == count)
             ?? throw new ArgumentException("No handler " + path + " taking " + count + " argument(s)");
         object[] args = count == 0 ? null : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
+        EventSystem.current.SetSelectedGameObject(null);
         method.Invoke(method.IsStatic ? null : mb, args);
     }
 
