@@ -38,14 +38,6 @@ public static class Program
             {
                 Execute(line.Trim());
             }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException);
-            }
-            catch (Exception e) when (!(e is ArgumentException || e is InvalidOperationException || e is FormatException))
-            {
-                Debug.LogException(e);
-            }
             catch (Exception e)
             {
                 Console.WriteLine("? " + e.Message);
@@ -69,46 +61,70 @@ public static class Program
         Servers.Register(folder);
     }
 
+    /// <summary>
+    /// Reads one line of input into a UI event and sends it. What the scene's code throws is logged, as Unity logs it;
+    /// a line that names nothing in the scene throws.
+    /// </summary>
     public static void Execute(string line)
+    {
+        Action send = Read(line);
+        try
+        {
+            send();
+        }
+        catch (TargetInvocationException e)
+        {
+            Debug.LogException(e.InnerException);
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
+    }
+
+    static Action Read(string line)
     {
         string[] words = line.Split(new[] { ' ' }, 2);
         string rest = words.Length > 1 ? words[1].Trim() : null;
         switch (words[0])
         {
             case "quit":
-                Application.Quit();
-                return;
+                return Application.Quit;
             case "key":
-                Input.Press(rest.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k.Trim(), true)).ToArray());
-                PlayerLoop.RunFrame();
-                return;
+                KeyCode[] keys = rest.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k.Trim(), true)).ToArray();
+                return () =>
+                {
+                    Input.Press(keys);
+                    PlayerLoop.RunFrame();
+                };
             case "point":
-                StandaloneInputModule.MovePointer(((Component)AsObject(Resolve(rest))).transform.position);
-                return;
+                Vector3 position = ((Component)AsObject(Resolve(rest))).transform.position;
+                return () => StandaloneInputModule.MovePointer(position);
             case "scroll":
-                StandaloneInputModule.Scroll(float.Parse(rest, CultureInfo.InvariantCulture));
-                return;
+                float delta = float.Parse(rest, CultureInfo.InvariantCulture);
+                return () => StandaloneInputModule.Scroll(delta);
             case "click":
-                Click(rest);
-                return;
+                return Click(rest);
         }
         int equals = line.IndexOf('=');
         if (equals > 0)
-            Set(Resolve(line.Substring(0, equals).Trim()), line.Substring(equals + 1).Trim());
-        else
-            Call(words[0], rest);
+            return Set(Resolve(line.Substring(0, equals).Trim()), line.Substring(equals + 1).Trim());
+        return Call(words[0], rest);
     }
 
     /// <summary>
     /// Clicks the active button whose name or label is that text, as the user clicks it.
     /// </summary>
-    public static void Click(string text)
+    static Action Click(string text)
     {
         Button button = Resources.FindObjectsOfTypeAll<Button>().Where(b => b.gameObject.activeInHierarchy && b.enabled)
             .FirstOrDefault(b => b.name == text || b.GetComponentsInChildren<TMP_Text>().Any(t => t.text == text))
             ?? throw new ArgumentException("No active button " + text);
-        EventSystem.current.SetSelectedGameObject(button.gameObject);
-        button.onClick.Invoke();
+        return () =>
+        {
+            EventSystem.current.SetSelectedGameObject(button.gameObject);
+            button.onClick.Invoke();
+        };
     }
 
     static MonoBehaviour Component(string typeName)
@@ -137,36 +153,39 @@ public static class Program
     /// <summary>
     /// The user types into an input field, sets a toggle, slider or dropdown (selecting it), or a button shows or hides a screen.
     /// </summary>
-    static void Set(object target, string value)
+    static Action Set(object target, string value)
     {
-        if (target is Selectable clicked)
-            EventSystem.current.SetSelectedGameObject(clicked.gameObject);
         switch (target)
         {
             case TMP_InputField input:
-                input.Type(value);
-                break;
+                return () => input.Type(value);
             case Toggle toggle:
-                toggle.isOn = bool.Parse(value);
-                break;
+                bool on = bool.Parse(value);
+                return () => Select(toggle).isOn = on;
             case Slider slider:
-                slider.value = float.Parse(value, CultureInfo.InvariantCulture);
-                break;
+                float number = float.Parse(value, CultureInfo.InvariantCulture);
+                return () => Select(slider).value = number;
             case TMP_Dropdown dropdown:
-                dropdown.value = int.Parse(value);
-                break;
+                int option = int.Parse(value);
+                return () => Select(dropdown).value = option;
             case GameObject go:
-                go.SetActive(bool.Parse(value));
-                break;
+                bool show = bool.Parse(value);
+                return () => go.SetActive(show);
             default:
                 throw new ArgumentException("Cannot set " + target);
         }
     }
 
+    static T Select<T>(T clicked) where T : Selectable
+    {
+        EventSystem.current.SetSelectedGameObject(clicked.gameObject);
+        return clicked;
+    }
+
     /// <summary>
     /// Component.Method [argument]: a button or persistent listener calls that handler. The click takes the selection.
     /// </summary>
-    static void Call(string path, string argument)
+    static Action Call(string path, string argument)
     {
         string[] parts = path.Split('.');
         MonoBehaviour mb = Component(parts[0]);
@@ -175,8 +194,11 @@ public static class Program
             .FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == count)
             ?? throw new ArgumentException("No handler " + path + " taking " + count + " argument(s)");
         object[] args = count == 0 ? null : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
-        EventSystem.current.SetSelectedGameObject(null);
-        method.Invoke(method.IsStatic ? null : mb, args);
+        return () =>
+        {
+            EventSystem.current.SetSelectedGameObject(null);
+            method.Invoke(method.IsStatic ? null : mb, args);
+        };
     }
 
     static object Convert(string value, Type type)
