@@ -134,10 +134,13 @@ public static class Program
     }
 
     /// <summary>
-    /// Component.field: the value of that field of the scene's component.
+    /// Component.field: the value of that field of the scene's component; a plain name: the active object of that name.
     /// </summary>
     static object Resolve(string path)
     {
+        if (!path.Contains("."))
+            return Resources.FindObjectsOfTypeAll<Transform>().FirstOrDefault(t => t.name == path && t.gameObject.activeInHierarchy)
+                ?? throw new ArgumentException("No active object " + path);
         string[] parts = path.Split('.');
         MonoBehaviour mb = Component(parts[0]);
         FieldInfo field = mb.GetType().GetField(parts[1], BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
@@ -217,7 +220,7 @@ public static class Program
     }
 
     /// <summary>
-    /// What the screen shows: active screens, texts, input fields, toggles, sliders, dropdowns and disabled buttons.
+    /// What the screen shows: active screens, texts, input fields, toggles, sliders, dropdowns, disabled buttons, zoom.
     /// </summary>
     public static Dictionary<string, string> Screenshot()
     {
@@ -248,6 +251,8 @@ public static class Program
             value = "= " + (dropdown.value < dropdown.options.Count ? dropdown.options[dropdown.value].text : dropdown.value.ToString());
         else if (go.TryGetComponent(out Button button) && !button.enabled)
             value = "(disabled)";
+        else if (go.transform.localScale != Vector3.one)
+            value = "(zoom " + go.transform.localScale.x + ")";
         else if (go.name.Contains("Screen"))
             value = "";
         if (value != null)
