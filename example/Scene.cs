@@ -74,7 +74,7 @@ public static class Scene
         main.oberstufenBeraterScreen = Go("OberstufenBeraterScreen", ui);
         Fill(oberstufe, main.oberstufenBeraterScreen.transform);
 
-        // Calculator
+        // Calculator, opening on the free calculator
         main.calculatorScreen = Go("CalculatorScreen", ui);
         BuildCalculation(calculation, main.calculatorScreen.transform);
 
@@ -120,7 +120,7 @@ public static class Scene
     {
         calc.mainScreen = Go("Calc_MainScreen", screen);
         calc.calculatorScreen = Go("Calc_CalculatorScreen", screen);
-        Transform calculator = calc.calculatorScreen.transform;
+        Transform calculator = calc.mainScreen.transform;
         calc.IF_CalculatorInput = Ui<TMP_InputField>("IF_CalculatorInput", calculator);
         calc.IF_CalculatorInput.gameObject.AddComponent<Animator>();
         calc.IF_CalculatorInput.onValueChanged.AddListener(calc.CalculatorInput_OnValueChanged);

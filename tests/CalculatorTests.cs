@@ -22,7 +22,6 @@ public class CalculatorTests : Player
     [Fact]
     public void FreeCalculatorShowsTheResultOfTheTypedExpression()
     {
-        Do("CalculationManager.calculatorScreen = true");
         Do("CalculationManager.IF_CalculatorInput = 2+3*4");
         Assert.Equal("14", Result);
 
