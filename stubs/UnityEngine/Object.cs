@@ -464,7 +464,7 @@ namespace UnityEngine
                 if (routine.MoveNext())
                 {
                     waitingFor = routine.Current;
-                    resumeFrame = PlayerLoop.frameCount + 1;
+                    resumeFrame = PlayerLoop.frameCount + (waitingFor is WaitForEndOfFrame ? 0 : 1);
                     return;
                 }
             }
