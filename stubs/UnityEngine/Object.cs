@@ -55,11 +55,6 @@ namespace UnityEngine
             return name + " (" + GetType().Name + ")";
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Instantiate(original, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             T clone = Instantiate(original, parent);
@@ -193,11 +188,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return (Transform)components[0]; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf
@@ -360,16 +350,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetParent(Transform parent)
-        {
-            this.parent = parent;
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
         public Transform GetChild(int index)
         {
             return children[index];
@@ -415,11 +395,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine)
         {
             PlayerLoop.coroutines.RemoveAll(c => c.routine == routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            PlayerLoop.coroutines.Remove(routine);
         }
 
         public static void print(object message)

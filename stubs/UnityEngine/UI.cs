@@ -148,8 +148,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : Behaviour
     {
-        public bool allowSwitchOff;
-
         internal IEnumerable<Toggle> Toggles()
         {
             return GetComponentsInChildren<Toggle>(true).Where(t => t.group == this);
@@ -166,7 +164,6 @@ namespace UnityEngine.UI
         float current;
         public float minValue;
         public float maxValue = 1;
-        public bool wholeNumbers;
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 
         public float value
@@ -193,7 +190,6 @@ namespace UnityEngine.UI
 
     public class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
-        public float spacing;
     }
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
