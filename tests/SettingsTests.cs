@@ -32,6 +32,9 @@ public class UpdateTests : Player
         Assert.True(ErrorShown);
         Assert.Equal("Update fehlgeschlagen", Find<MainManager>().txt_infoTitle.text);
         Assert.Contains("archive/Data.zip", Find<MainManager>().txt_exceptionMessage.text);
+        string desktop = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
+        foreach (string download in Directory.GetFiles(Path.GetDirectoryName(desktop), Path.GetFileName(desktop) + "\\SchoolAppBuild-1.0.1-zip*"))
+            File.Delete(download);
     }
 
     [Fact]
