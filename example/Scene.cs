@@ -152,7 +152,7 @@ public static class Scene
                 : f.Name.Contains("Quadr") ? calc.quadrFunktionScreen : calc.unitConverterScreen;
             f.SetValue(calc, Ui(f.FieldType, f.Name, parent.transform));
         }
-        calc.eventSystem = EventSystem.current ?? UnityEngine.Object.FindObjectOfType<EventSystem>();
+        calc.eventSystem = UnityEngine.Object.FindObjectOfType<EventSystem>();
         calc.slider_digits.maxValue = 10;
 
         calc.IF_Einheiten_links.onValueChanged.AddListener(_ => calc.IF_OnValueChanged(true));

@@ -93,7 +93,7 @@ namespace UnityEngine
         {
             var clone = new GameObject(source.name);
             clone.tag = source.tag;
-            clone.activeSelf = source.activeSelf;
+            clone.active = source.active;
             RectTransform from = (RectTransform)source.transform, to = (RectTransform)clone.transform;
             to.position = from.position;
             to.localScale = from.localScale;
@@ -171,12 +171,12 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelf_;
+        internal bool active;
 
         public GameObject(string name = "New Game Object")
         {
             this.name = name;
-            activeSelf_ = true;
+            active = true;
             var rt = new RectTransform();
             rt.gameObject = this;
             components.Add(rt);
@@ -192,20 +192,19 @@ namespace UnityEngine
 
         public bool activeSelf
         {
-            get { return activeSelf_; }
-            internal set { activeSelf_ = value; }
+            get { return active; }
         }
 
         public bool activeInHierarchy
         {
-            get { return activeSelf_ && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+            get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
 
         public void SetActive(bool value)
         {
-            if (activeSelf_ == value)
+            if (active == value)
                 return;
-            activeSelf_ = value;
+            active = value;
             if (value)
                 PlayerLoop.Awaken(this);
         }
