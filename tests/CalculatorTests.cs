@@ -220,6 +220,12 @@ public class CalculatorTests : Player
         Do("CalculationManager.Calculate");
         Assert.Equal(new[] { "-1", "4", "0", "4", "0" }, new[] { calc.IF_StreckungQuadrAllg.text, calc.IF_bQuadr.text, calc.IF_cQuadr.text, calc.IF_Nullstelle1Quadr.text, calc.IF_Nullstelle2Quadr.text });
         Assert.Equal("für x < 2 monoton steigend; \nfür x > 2 monoton fallend", calc.txt_montonieQuadr.text);
+
+        Do("CalculationManager.Clear");
+        Do("CalculationManager.IF_StreckungQuadrAllg = 1");
+        Do("CalculationManager.IF_bQuadr = 2");
+        Do("CalculationManager.Calculate");
+        Assert.Equal(new[] { "0", "-1", "-1", "0", "-2" }, new[] { calc.IF_cQuadr.text, calc.IF_dQuadr.text, calc.IF_eQuadr.text, calc.IF_Nullstelle1Quadr.text, calc.IF_Nullstelle2Quadr.text });
     }
 
     [Fact]

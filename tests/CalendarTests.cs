@@ -139,13 +139,13 @@ public class CalendarTests : Player
     [Fact]
     public void ClickingAnEventShowsItsDetailsAndMarksItDone()
     {
-        Event ev = Seed("Englisch Hausaufgabe", 1, "10", "Vokabeln Unit 3", 8, "discord://discord.com/channels/YOUR_GUILD_ID/123456789012345678/");
+        Event ev = Seed("Deutsch Hausaufgabe Erörterungsvorbereitungsarbeitsblatt", 1, "10", "Vokabeln Unit 3", 8, "discord://discord.com/channels/YOUR_GUILD_ID/123456789012345678/");
         StartWith(s => { });
         Do("CalendarManager.RefreshCalendar true");
-        Do("click Englisch Hausaufgabe");
+        Do("click Deutsch Hausaufgabe E...");
 
         Assert.True(calendar.InformationScreen.activeSelf);
-        Assert.Equal(new[] { "Englisch Hausaufgabe", "Vokabeln Unit 3", "lehrerin", DateTime.Today.ToShortDateString() }, new[] { calendar.txt_Summary.text, calendar.txt_Description.text, calendar.txt_Creator.text, calendar.txt_Created.text });
+        Assert.Equal(new[] { "Deutsch Hausaufgabe \nErörterungsvorbereitungsarbeitsblatt", "Vokabeln Unit 3", "lehrerin", DateTime.Today.ToShortDateString() }, new[] { calendar.txt_Summary.text, calendar.txt_Description.text, calendar.txt_Creator.text, calendar.txt_Created.text });
         Assert.Equal("Morgen, " + DateTime.Today.AddDays(1).ToShortDateString() + "\n08:00 - 09:00", calendar.txt_DateTime.text);
         Assert.True(calendar.Group_DiscordLink.activeSelf);
         Assert.False(ErrorShown);

@@ -739,8 +739,9 @@ public class CalendarManager : MonoBehaviour
                 a = 0;
                 txt_Summary.text = txt_Summary.text + "\n";
             }
-            else if (a > 45) { txt_Summary.text.Insert(s + 1, "\n"); a = 0; }
+            else if (a > 45) { txt_Summary.text = txt_Summary.text.Insert(s + 1, "\n") + da; a = 0; }
             else txt_Summary.text = txt_Summary.text + da.ToString();
+            i++;
             a++;
         }
 
