@@ -154,6 +154,7 @@ public static class Scene
         }
         calc.eventSystem = UnityEngine.Object.FindObjectOfType<EventSystem>();
         calc.slider_digits.maxValue = 10;
+        calc.slider_digits.wholeNumbers = true;
 
         calc.IF_Einheiten_links.onValueChanged.AddListener(_ => calc.IF_OnValueChanged(true));
         calc.IF_Einheiten_rechts.onValueChanged.AddListener(_ => calc.IF_OnValueChanged(false));
@@ -176,6 +177,8 @@ public static class Scene
         cal.image_Loading = Go("image_Loading", screen);
         cal.ConnectionErrorScreen = Go("ConnectionErrorScreen", screen);
         cal.connectionRequestScreen = Go("ConnectionRequestScreen", screen);
+        foreach (GameObject hidden in new[] { cal.image_Loading, cal.ConnectionErrorScreen, cal.connectionRequestScreen })
+            hidden.SetActive(false);
 
         cal.InformationScreen = Go("EventInformationScreen", screen);
         cal.backGroundColor = cal.InformationScreen.AddComponent<Image>();
@@ -234,9 +237,10 @@ public static class Scene
         main.toggle_showyesterday = Toggle("toggle_showyesterday", cal);
         main.toggle_showtoday = Toggle("toggle_showtoday", cal);
         main.toggle_compactMode = Toggle("toggle_compactMode", cal);
-        main.slider_maxDays = Slider("slider_maxDays", cal, 1, 30);
-        main.slider_maxEvents = Slider("slider_maxEvents", cal, 1, 50);
-        main.slider_refreshTime = Slider("slider_refreshTime", cal, 1, 60);
+        main.toggle_showtoday.isOn = true;
+        main.slider_maxDays = Slider("slider_maxDays", cal, 1, 30, 14);
+        main.slider_maxEvents = Slider("slider_maxEvents", cal, 1, 50, 20);
+        main.slider_refreshTime = Slider("slider_refreshTime", cal, 1, 60, 5);
         main.toggle_fullVersion = Toggle("toggle_fullVersion", plan);
         main.toggle_fullScreen = Toggle("toggle_fullScreen", system);
         main.toggle_fullScreen.gameObject.AddComponent<Animator>();
@@ -328,11 +332,13 @@ public static class Scene
         return tg;
     }
 
-    static Slider Slider(string name, Transform parent, float min, float max)
+    static Slider Slider(string name, Transform parent, float min, float max, float value)
     {
         Slider slider = Ui<Slider>(name, parent);
         slider.minValue = min;
         slider.maxValue = max;
+        slider.wholeNumbers = true;
+        slider.value = value;
         return slider;
     }
 

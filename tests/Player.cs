@@ -62,11 +62,6 @@ public abstract class Player : IDisposable
         return Resources.FindObjectsOfTypeAll<T>().First();
     }
 
-    protected static string Shown(string path)
-    {
-        return Program.Screenshot().TryGetValue(path, out string value) ? value : null;
-    }
-
     protected static bool ErrorShown
     {
         get { return ExceptionHandler.errorScreen.activeSelf; }
@@ -94,7 +89,7 @@ public abstract class Player : IDisposable
             CopyFolder(dir, Path.Combine(to, Path.GetFileName(dir)));
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Environment.CurrentDirectory = Path.GetTempPath();
         try

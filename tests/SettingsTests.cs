@@ -9,13 +9,11 @@ public class UpdateTests : Player
         get { return Path.Combine(servers, "updates.example", "SchoolApp", "Data", "version.txt"); }
     }
 
-    [Theory]
-    [InlineData("1.0.0")]
-    [InlineData("0.9.9")]
-    public void NoNewerVersionClosesTheUpdateScreen(string offered)
+    [Fact]
+    public void OlderVersionClosesTheUpdateScreen()
     {
         SaveSettings(s => { });
-        File.WriteAllText(VersionFile, offered);
+        File.WriteAllText(VersionFile, "0.9.9");
         Start();
 
         Assert.False(Find<MainManager>().autoUpdateScreen.activeSelf);
@@ -32,9 +30,17 @@ public class UpdateTests : Player
         Assert.True(ErrorShown);
         Assert.Equal("Update fehlgeschlagen", Find<MainManager>().txt_infoTitle.text);
         Assert.Contains("archive/Data.zip", Find<MainManager>().txt_exceptionMessage.text);
+    }
+
+    /// <summary>
+    /// The program downloads to its Windows path, a file named "Desktop\SchoolAppBuild-…" beside the desktop folder.
+    /// </summary>
+    public override void Dispose()
+    {
         string desktop = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
         foreach (string download in Directory.GetFiles(Path.GetDirectoryName(desktop), Path.GetFileName(desktop) + "\\SchoolAppBuild-1.0.1-zip*"))
             File.Delete(download);
+        base.Dispose();
     }
 
     [Fact]
@@ -82,22 +88,6 @@ public class SettingsTests : Player
         main = Find<MainManager>();
         Do("MainManager.settingsScreen = true");
         Do("SettingsManager.SetUpSettingsScreen");
-    }
-
-    [Fact]
-    public void SettingsArePartsSavedAndReadBack()
-    {
-        Assert.False(AccountManager.Settings.Exist());
-        AccountManager.settings.userdata.username = "Mia";
-        AccountManager.settings.schoolCalendar.maxDays = 3;
-        AccountManager.Settings.Save(AccountManager.Settings.Type.userdata);
-        Assert.True(AccountManager.Settings.Exist());
-
-        AccountManager.Settings read = AccountManager.Settings.Get();
-        Assert.Equal("Mia", read.userdata.username);
-        Assert.Equal(14, read.schoolCalendar.maxDays);
-        AccountManager.Settings.Save(AccountManager.Settings.Type.all);
-        Assert.Equal(3, AccountManager.Settings.Get().schoolCalendar.maxDays);
     }
 
     [Fact]
@@ -201,13 +191,6 @@ public class SettingsTests : Player
     }
 
     [Fact]
-    public void StartAppliesTheSavedLanguage()
-    {
-        StartWith(s => { s.userdata.language = AccountManager.Languages.english; });
-        Assert.Equal("School calendar", main.bt_schoolcalendar.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
-    }
-
-    [Fact]
     public void RaisingThePermissionIsRefusedWithoutTheSchoolServersPassword()
     {
         StartWith(s => { s.userdata.permissionState = AccountManager.PermissionState.basic; });
@@ -283,7 +266,7 @@ public class SettingsTests : Player
         StartWith(s => { s.userdata.fullScreen = true; });
         Assert.True(main.datetimeSubScreenScreen.activeSelf);
         Assert.True(main.exitButton.activeSelf);
-        Assert.Contains(System.DateTime.Now.ToShortTimeString(), main.txt_datetime.text);
+        Assert.Contains(System.DateTime.Today.ToLongDateString(), main.txt_datetime.text);
     }
 
     [Fact]

@@ -23,9 +23,9 @@ namespace Google.Apis.Util.Store
 
     public class FileDataStore : IDataStore
     {
-        public FileDataStore(string folder, bool fullPath = false)
+        public FileDataStore(string folder, bool fullPath)
         {
-            FolderPath = fullPath ? folder : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), folder);
+            FolderPath = folder;
         }
 
         public string FolderPath { get; }
@@ -50,7 +50,7 @@ namespace Google.Apis.Auth.OAuth2
         public static GoogleClientSecrets Load(Stream stream)
         {
             JObject json = JObject.Parse(new StreamReader(stream).ReadToEnd());
-            JToken app = json["installed"] ?? json["web"] ?? throw new InvalidOperationException("Client secrets hold neither 'installed' nor 'web'.");
+            JToken app = json["installed"];
             return new GoogleClientSecrets { Secrets = new ClientSecrets { ClientId = (string)app["client_id"], ClientSecret = (string)app["client_secret"] } };
         }
     }

@@ -89,8 +89,7 @@ namespace Google.Apis.Calendar.v3
         {
             public enum OrderByEnum
             {
-                StartTime,
-                Updated
+                StartTime
             }
 
             internal EventsResource resource;

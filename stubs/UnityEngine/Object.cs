@@ -35,11 +35,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return o != null;
-        }
-
         public override bool Equals(object other)
         {
             return other is Object o ? this == o : other == null && destroyed;
@@ -299,11 +294,6 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            return gameObject.TryGetComponent(out component);
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentInChildren<T>(includeInactive);
@@ -312,11 +302,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return gameObject.GetComponentInParent<T>();
         }
     }
 

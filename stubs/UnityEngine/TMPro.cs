@@ -25,7 +25,7 @@ namespace TMPro
 
     public class TMP_InputField : Selectable
     {
-        string value = string.Empty;
+        string current = string.Empty;
         int caret;
         public bool readOnly;
         public UnityEvent<string> onValueChanged = new UnityEvent<string>();
@@ -35,13 +35,13 @@ namespace TMPro
         /// </summary>
         public string text
         {
-            get { return value; }
+            get { return current; }
             set
             {
                 value = value ?? string.Empty;
-                if (this.value == value)
+                if (current == value)
                     return;
-                this.value = value;
+                current = value;
                 caret = Math.Min(caret, value.Length);
                 onValueChanged.Invoke(value);
             }
@@ -50,7 +50,7 @@ namespace TMPro
         public int caretPosition
         {
             get { return caret; }
-            set { caret = Math.Max(0, Math.Min(value, this.value.Length)); }
+            set { caret = Math.Max(0, Math.Min(value, current.Length)); }
         }
 
         public bool isFocused
@@ -75,7 +75,7 @@ namespace TMPro
             ActivateInputField();
             if (readOnly || !interactable)
                 return;
-            value = typed;
+            current = typed;
             caret = typed.Length;
             onValueChanged.Invoke(typed);
         }

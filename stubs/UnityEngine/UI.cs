@@ -26,11 +26,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToList())
@@ -164,13 +159,20 @@ namespace UnityEngine.UI
         float current;
         public float minValue;
         public float maxValue = 1;
+        public bool wholeNumbers;
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 
+        /// <summary>
+        /// Kept within minValue and maxValue, and rounded for a slider of whole numbers.
+        /// </summary>
         public float value
         {
             get { return current; }
             set
             {
+                value = Math.Max(minValue, Math.Min(maxValue, value));
+                if (wholeNumbers)
+                    value = (float)Math.Round(value);
                 if (current == value)
                     return;
                 current = value;
@@ -184,29 +186,19 @@ namespace UnityEngine.UI
         public RectTransform content;
     }
 
-    public abstract class LayoutGroup : Behaviour
+    public class VerticalLayoutGroup : Behaviour
     {
     }
 
-    public class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    public class HorizontalLayoutGroup : Behaviour
     {
     }
 
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class GridLayoutGroup : LayoutGroup
+    public class GridLayoutGroup : Behaviour
     {
         public enum Constraint
         {
-            Flexible,
-            FixedColumnCount,
-            FixedRowCount
+            FixedColumnCount
         }
 
         public Constraint constraint;
@@ -227,35 +219,24 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
+    public interface IPointerEnterHandler
     {
         void OnPointerEnter(PointerEventData eventData);
     }
 
-    public interface IPointerExitHandler : IEventSystemHandler
+    public interface IPointerExitHandler
     {
         void OnPointerExit(PointerEventData eventData);
     }
 
-    public interface IScrollHandler : IEventSystemHandler
+    public interface IScrollHandler
     {
         void OnScroll(PointerEventData eventData);
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
         }
 
