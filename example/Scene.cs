@@ -231,9 +231,9 @@ public static class Scene
         set.bt_deutsch = Button("bt_deutsch", account, "Deutsch");
         set.bt_english = Button("bt_english", account, "English");
 
-        set.txt_maxDays = Text("txt_maxDays", cal);
-        set.txt_maxEvents = Text("txt_maxEvents", cal);
-        set.txt_refreshTimespan = Text("txt_refreshTimespan", cal);
+        set.txt_maxDays = Text("txt_maxDays", cal, "14");
+        set.txt_maxEvents = Text("txt_maxEvents", cal, "20");
+        set.txt_refreshTimespan = Text("txt_refreshTimespan", cal, "5");
         main.toggle_showyesterday = Toggle("toggle_showyesterday", cal);
         main.toggle_showtoday = Toggle("toggle_showtoday", cal);
         main.toggle_compactMode = Toggle("toggle_compactMode", cal);

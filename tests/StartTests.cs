@@ -16,6 +16,8 @@ public class StartTests : Player
         Assert.Equal(new object[] { true, 14, 20, 5 }, new object[] { saved.showToday, saved.maxDays, saved.maxEvents, saved.calendarRefreshTimeSpan });
         MainManager main = Find<MainManager>();
         Assert.Equal(new object[] { true, 14f, 20f, 5f }, new object[] { main.toggle_showtoday.isOn, main.slider_maxDays.value, main.slider_maxEvents.value, main.slider_refreshTime.value });
+        SettingsManager set = Find<SettingsManager>();
+        Assert.Equal(new[] { "14", "20", "5" }, new[] { set.txt_maxDays.text, set.txt_maxEvents.text, set.txt_refreshTimespan.text });
         Assert.False(ErrorShown);
     }
 
