@@ -74,7 +74,7 @@ public static class Scene
         main.oberstufenBeraterScreen = Go("OberstufenBeraterScreen", ui);
         Fill(oberstufe, main.oberstufenBeraterScreen.transform);
 
-        // Calculator, opening on the free calculator
+        // Calculator
         main.calculatorScreen = Go("CalculatorScreen", ui);
         BuildCalculation(calculation, main.calculatorScreen.transform);
 
@@ -120,7 +120,7 @@ public static class Scene
     {
         calc.mainScreen = Go("Calc_MainScreen", screen);
         calc.calculatorScreen = Go("Calc_CalculatorScreen", screen);
-        Transform calculator = calc.mainScreen.transform;
+        Transform calculator = calc.calculatorScreen.transform;
         calc.IF_CalculatorInput = Ui<TMP_InputField>("IF_CalculatorInput", calculator);
         calc.IF_CalculatorInput.gameObject.AddComponent<Animator>();
         calc.IF_CalculatorInput.onValueChanged.AddListener(calc.CalculatorInput_OnValueChanged);
@@ -139,7 +139,11 @@ public static class Scene
         GameObject hypotenuse = Prefab("ToggleGroup_Hypotenuse");
         calc.toggleGroupPrefab_Dreieck_Hypothenuse = hypotenuse.AddComponent<ToggleGroup>();
         foreach (string side in new[] { "a", "b", "c" })
-            Toggle("Toggle_Hypotenuse_" + side, hypotenuse.transform).isOn = side == "c";
+        {
+            Toggle toggle = Toggle("Toggle_Hypotenuse_" + side, hypotenuse.transform);
+            toggle.group = calc.toggleGroupPrefab_Dreieck_Hypothenuse;
+            toggle.isOn = side == "c";
+        }
 
         calc.unitConverterScreen = Go("Calc_UnitConverterScreen", screen);
         calc.linFunktionenScreen = Go("Calc_LinFunktionenScreen", screen);

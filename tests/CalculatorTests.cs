@@ -22,8 +22,11 @@ public class CalculatorTests : Player
     [Fact]
     public void FreeCalculatorShowsTheResultOfTheTypedExpression()
     {
+        Do("CalculationManager.mainScreen = false");
+        Do("CalculationManager.calculatorScreen = true");
         Do("CalculationManager.IF_CalculatorInput = 2+3*4");
         Assert.Equal("14", Result);
+        Assert.True(calc.txt_CalculatorResult.gameObject.activeInHierarchy);
 
         Do("CalculationManager.IF_CalculatorInput = 2+3*");
         Assert.Equal("14", Result);
@@ -38,6 +41,7 @@ public class CalculatorTests : Player
     [InlineData("tan(45)", 1)]
     [InlineData("atan(1)", 45)]
     [InlineData("sqrt(16)+2", 6)]
+    [InlineData("squareroot(16)", 4)]
     [InlineData("root(27;3)", 3)]
     [InlineData("sq(3)", 9)]
     [InlineData("pow(2;10)", 1024)]
@@ -45,6 +49,8 @@ public class CalculatorTests : Player
     [InlineData("round(2.345;2)", 2.35)]
     [InlineData("abs(-3)", 3)]
     [InlineData("fac(4)", 24)]
+    [InlineData("fac(13)", 6227020800)]
+    [InlineData("ncr(35;2)", 595)]
     [InlineData("ncr(5;2)", 10)]
     [InlineData("npr(5;2)", 20)]
     [InlineData("2(3+1)", 8)]
@@ -100,7 +106,7 @@ public class CalculatorTests : Player
         calc.IF_CalculatorInput.Type("");
         calc.IF_CalculatorInput.Type("pow");
         Assert.Equal("pow()", calc.IF_CalculatorInput.text);
-        Assert.Equal(2, calc.IF_CalculatorInput.caretPosition);
+        Assert.Equal(4, calc.IF_CalculatorInput.caretPosition);
     }
 
     [Fact]
@@ -239,6 +245,9 @@ public class CalculatorTests : Player
         Assert.Equal("1000", calc.IF_Einheiten_rechts.text);
         Do("CalculationManager.IF_Einheiten_rechts = 2500");
         Assert.Equal("2.5", calc.IF_Einheiten_links.text);
+        Do("CalculationManager.IF_Einheiten_rechts = 2+*");
+        Assert.Equal(new[] { "Error", "2+*" }, new[] { calc.IF_Einheiten_links.text, calc.IF_Einheiten_rechts.text });
+        Do("CalculationManager.IF_Einheiten_rechts = 2500");
 
         Do("CalculationManager.drop_Einheit_links = 0");
         Do("CalculationManager.SwitchUnit");

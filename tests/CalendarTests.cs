@@ -134,6 +134,7 @@ public class CalendarTests : Player
         Do("CalendarManager.RefreshCalendar true");
         Assert.True(ErrorShown);
         Assert.Equal("Events konnten nicht geladen werden", ExceptionHandler.txt_infoTitle.text);
+        Assert.False(calendar.image_Loading.activeSelf);
     }
 
     [Fact]

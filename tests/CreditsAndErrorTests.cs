@@ -120,7 +120,7 @@ public class CreditsAndErrorTests : Player
         Directory.Delete(Path.GetDirectoryName(Webhook));
         List<string> logged = Logged();
         ExceptionHandler.ShowErrorScreen(new ExceptionData { infoTitle = "Titel" });
-        Assert.Equal("Ein unbekannter Fehler ist aufgetreten", main.txt_infoTitle.text);
+        Assert.Equal("Titel", main.txt_infoTitle.text);
         Assert.Contains(logged, l => l.Contains("Sending Webhook failed"));
 
         Do("MainManager.errorScreen = false");

@@ -199,6 +199,7 @@ public class CalculationManager : MonoBehaviour
 
     private void SetText (TMP_InputField IF, Result value)
     {
+        if (givenValues.Contains(IF) || !IF.interactable) GetValue(IF); // Dreieck und Kreis: der Fehler gehört zu dem Feld, in dem er steht
         IF.text = errorInIF ? e : value.s;
     }
 
@@ -579,7 +580,7 @@ public class CalculationManager : MonoBehaviour
         {
             quadratische_Funktion.a = GetValue(IF_StreckungQuadrAllg);
         }
-        else // Scheitelpunktform: f(x) = (a)(x+d)²+e
+        else // Scheitelpunktform: f(x) = (a)(x-d)²+e
         { 
             quadratische_Funktion.a = GetValue(IF_StreckungQuadrScheitelpunkt); // a ist in beiden somit reslultiert es aus den bereits gefüllten Variablen
         }
@@ -606,13 +607,13 @@ public class CalculationManager : MonoBehaviour
         if(tiefpunktBool && quadratische_Funktion.Extrempunkt.Count == 1)
         {
             quadratische_Funktion.Extrempunkt.TryGetValue(QuadratischeFunktion.Extrema.Tiefpunkt, out Punkt vertex);
-            double scheitelpunkt = -vertex.X.d;
+            double scheitelpunkt = vertex.X.d;
             txt_montonieQuadr.text = string.Format("für x < {0} monoton fallend; \nfür x > {0} monoton steigend", scheitelpunkt);
         }
         if (!tiefpunktBool && quadratische_Funktion.Extrempunkt.Count == 1)
         {
             quadratische_Funktion.Extrempunkt.TryGetValue(QuadratischeFunktion.Extrema.Hochpunkt, out Punkt vertex); // ist es wie oben schon erklärt kein Tiefpunkt dann muss es ein Hochpunkt sein
-            double scheitelpunkt = -vertex.X.d;
+            double scheitelpunkt = vertex.X.d;
             txt_montonieQuadr.text = string.Format("für x < {0} monoton steigend; \nfür x > {0} monoton fallend", scheitelpunkt);
         }
     }
@@ -719,25 +720,25 @@ public class CalculationManager : MonoBehaviour
                 {
                     expressionInsertion = insertVariables? "(x;n)" : "()"; 
                     IF_CalculatorInput.text += expressionInsertion;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - 3;
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables ? 3 : 1);
                 }
                 else if (str.EndsWith("log"))
                 {
                     expressionInsertion = insertVariables ? "(base;value)" : "()";
                     IF_CalculatorInput.text += expressionInsertion;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - 3;
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables ? 3 : 1);
                 }
                 else if (StringEndsWith(str, "rand", "random", "rnd", "rndm"))
                 {
                     expressionInsertion = insertVariables ? "(min;max)" : "()";
                     IF_CalculatorInput.text += expressionInsertion;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - 3;
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables ? 3 : 1);
                 }
                 else if (StringEndsWith(str, "round", "≈"))
                 {
                     expressionInsertion = insertVariables ? "(x;decimals)" : "()";
                     IF_CalculatorInput.text += expressionInsertion;
-                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - 3;
+                    IF_CalculatorInput.caretPosition = IF_CalculatorInput.text.Length - (insertVariables ? 3 : 1);
                 }
 
                 else if (StringEndsWith(str, "sin", "cos", "tan", "sqrt", "rt", "wurzel", "squareroot", "root", "√", "sq", "square", "quad", "quadtrat", "^"))
@@ -835,7 +836,7 @@ public class CalculationManager : MonoBehaviour
             IF_CalculatorInput.text = IF_CalculatorInput.text.Remove(IF_CalculatorInput.caretPosition -1, 1);
             if (IF_CalculatorInput.caretPosition < IF_CalculatorInput.text.Length)
             {
-                IF_CalculatorInput.caretPosition = IF_CalculatorInput.caretPosition - 2;
+                IF_CalculatorInput.caretPosition = IF_CalculatorInput.caretPosition - 1;
             }
         }
         else
@@ -919,7 +920,7 @@ public class CalculationManager : MonoBehaviour
             }
 
             inValue = GetValue(IF_Einheiten_links).d;
-            if(inValue == 0)
+            if(inValue == 0 && !errorInIF)
             {
                 UnitConverterResult2 = 0;
                 IF_Einheiten_rechts.text = "0";
@@ -962,7 +963,7 @@ public class CalculationManager : MonoBehaviour
             }
 
             inValue = GetValue(IF_Einheiten_rechts).d;
-            if (inValue == 0)
+            if (inValue == 0 && !errorInIF)
             {
                 UnitConverterResult1 = 0;
                 IF_Einheiten_links.text = "0";
@@ -994,11 +995,11 @@ public class CalculationManager : MonoBehaviour
 
             if (errorInIF)
             {
-                IF_Einheiten_rechts.text = e;
+                IF_Einheiten_links.text = e;
             }
         }
 
-        InsertResultIntoIF();
+        if (!errorInIF) InsertResultIntoIF();
     }
 
 

@@ -376,9 +376,9 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(IEnumerator routine)
+        public void StopCoroutine(Coroutine routine)
         {
-            PlayerLoop.coroutines.RemoveAll(c => c.routine == routine);
+            PlayerLoop.coroutines.Remove(routine);
         }
 
         public static void print(object message)

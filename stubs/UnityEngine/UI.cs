@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI), UnityEvents (UnityEngine.Events) and EventSystems, as the project's scripts
-// call them: values fire their onValueChanged when they change, Toggles under a ToggleGroup turn the others off,
+// call them: values fire their onValueChanged when they change, Toggles of a ToggleGroup turn the others off,
 // the EventSystem knows the selected object and what lies under the pointer. Nothing is drawn.
 using System;
 using System.Collections.Generic;
@@ -115,14 +115,10 @@ namespace UnityEngine.UI
     {
         bool on;
         public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
-
-        public ToggleGroup group
-        {
-            get { return transform.parent == null ? null : transform.parent.gameObject.GetComponentInParent<ToggleGroup>(); }
-        }
+        public ToggleGroup group;
 
         /// <summary>
-        /// Fires onValueChanged on a change; turned on under a ToggleGroup, it turns the others of the group off first.
+        /// Fires onValueChanged on a change; turned on in its group, it turns the others of the group off first.
         /// </summary>
         public bool isOn
         {

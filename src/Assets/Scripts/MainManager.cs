@@ -311,7 +311,10 @@ public class MainManager : MonoBehaviour
         try
         {
             if (!NetworkInterface.GetIsNetworkAvailable())
+            {
+                autoUpdateScreen.SetActive(false);
                 return;
+            }
 
 
 

@@ -32,6 +32,7 @@ public class SettingsManager : MonoBehaviour
     public GameObject ConfirmSubScreen;
     public Color colorSelected;
     AccountManager.PermissionState tempSelectedPermissions;
+    Coroutine waitForEnter;
 
     public void OpenSubScreen(int index)
     {
@@ -48,11 +49,12 @@ public class SettingsManager : MonoBehaviour
         }
         if(index == 3)
         {
-            StartCoroutine(WaitForEnter());
+            if (waitForEnter != null) StopCoroutine(waitForEnter);
+            waitForEnter = StartCoroutine(WaitForEnter());
         }
         else
         {
-            StopCoroutine(WaitForEnter());
+            if (waitForEnter != null) StopCoroutine(waitForEnter);
         }
     }
 
@@ -218,7 +220,8 @@ public class SettingsManager : MonoBehaviour
     }
     public void SavePermissionsState()
     {
-        StartCoroutine(WaitForEnter());
+        if (waitForEnter != null) StopCoroutine(waitForEnter);
+        waitForEnter = StartCoroutine(WaitForEnter());
         txt_Error.text = LanguageManager.SetText(string.Empty, string.Empty);
         txt_Success.enabled = false;
 

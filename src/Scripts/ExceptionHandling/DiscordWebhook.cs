@@ -54,8 +54,8 @@ public class DiscordWebhook
         }
         catch (System.Exception e)
         {
-            //Fehler bei Senden des Webhooks an den Entwickler
-            ExceptionHandler.ThrowLogError(new ExceptionData() { infoTitle = "Sending Webhook failed", exceptionMessage = e.Message, exceptionStackTrace = e.StackTrace });
+            //Fehler bei Senden des Webhooks an den Entwickler, nur als Log: ein Error würde wieder einen Webhook senden
+            Debug.Log("Sending Webhook failed | " + e.Message + " | " + e.StackTrace);
             
             if (necessary)
             {

@@ -16,6 +16,11 @@ public class ExceptionHandler : MonoBehaviour
         Application.logMessageReceived += _onLogMessageReceived;
     }
 
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= _onLogMessageReceived;
+    }
+
     /// <summary>
     /// On Error Message in Console Log
     /// </summary>

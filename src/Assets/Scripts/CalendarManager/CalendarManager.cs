@@ -570,7 +570,11 @@ public class CalendarManager : MonoBehaviour
         int i = 0;
         List<string> ids = new List<string>();
 
-
+        if (currentEvents == null) // noch nie geladen und Laden fehlgeschlagen
+        {
+            image_Loading.SetActive(false);
+            return new ExceptionHandledData() { exceptionOccured = true };
+        }
         foreach (Event ev in currentEvents.Items)
         {
             if (l == 0)
@@ -763,7 +767,7 @@ public class CalendarManager : MonoBehaviour
                 else txt_Description.text = txt_Description.text + da.ToString();
                 if (a > 85)
                 {
-                    txt_Description.text.Insert(s + 1, "\n");
+                    txt_Description.text = txt_Description.text.Insert(s + 1, "\n");
                     a = 0;
                 }
                 i++;
@@ -1080,7 +1084,7 @@ public class CalendarManager : MonoBehaviour
             newEvent.hasTime = toggle_HasTime.isOn;
 
 
-            await Calendar.CreateEvent(newEvent);
+            if ((await Calendar.CreateEvent(newEvent)).exceptionOccured) { image_Loading.SetActive(false); return; }
         }
         else if (mode == 1)
         {
@@ -1095,7 +1099,7 @@ public class CalendarManager : MonoBehaviour
             newEvent.hasTime = toggle_HasTime.isOn;
 
 
-            await Calendar.EditEvent(newEvent);
+            if ((await Calendar.EditEvent(newEvent)).exceptionOccured) { image_Loading.SetActive(false); return; }
         }
 
         await LoadCalendar(true);
@@ -1111,7 +1115,7 @@ public class CalendarManager : MonoBehaviour
 
         try
         {
-            await Calendar.DeleteEvent(new EventData() { id = currentEvent.id });
+            if ((await Calendar.DeleteEvent(new EventData() { id = currentEvent.id })).exceptionOccured) throw new Exception();
         }
         catch
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using NCalc;
 
@@ -59,6 +60,7 @@ public class Calculator {
     public static Result Ans = new Result(0);
     public static Result zwischenablage = new Result(0);
     public static bool modeRadian;
+    static System.Random random = new System.Random();
 
     public static Result Calculate(string term) {
 
@@ -66,8 +68,8 @@ public class Calculator {
             return new Result(0);
 //Replacements:
         term = term.ToLower()
-            .Replace("pi", Mathf.PI.ToString())
-            .Replace("e", Math.E.ToString())
+            .Replace("pi", Mathf.PI.ToString());
+        term = Regex.Replace(term, "(?<![a-z])e(?![a-z])", Math.E.ToString()) //nur e, das nicht in einem Funktionsnamen steht
             .Replace("ans", Ans.s)
             .Replace("π", Mathf.PI.ToString())
             .Replace(")(", ")*(");
@@ -208,7 +210,7 @@ public class Calculator {
         return new Result(Math.Abs(value));
     }
     public static Result Random(int max, int min = 0, bool ints = true) {
-        System.Random ran = new System.Random();
+        System.Random ran = random;
 
         if (ints)
             return new Result(ran.Next(min, max));
@@ -216,16 +218,16 @@ public class Calculator {
             return new Result(ran.NextDouble().ToString());
     }
     public static Result Factorial(int value) {
-        int finalValue = 1;
+        double finalValue = 1;
         for (int i = 1; i <= value; i++)
             finalValue *= i;
 
         return new Result(finalValue);
     }
     public static Result Combination(int n, int r) {
-        return new Result(Factorial(n).f / (Factorial(r).f * Factorial(n - r).f));
+        return new Result(Factorial(n).d / (Factorial(r).d * Factorial(n - r).d));
     }
     public static Result Permutation(int n, int r) {
-        return new Result(Factorial(n).f / Factorial(n - r).f);
+        return new Result(Factorial(n).d / Factorial(n - r).d);
     }
 }
