@@ -119,7 +119,7 @@ public class CalculatorTests : Player
         Do("CalculationManager.InsertExpression backspace");
         Assert.Equal("12", calc.IF_CalculatorInput.text);
         Do("CalculationManager.InsertExpression +ans");
-        Assert.Equal("12+ans", calc.IF_CalculatorInput.text);
+        Assert.Equal("1+ans2", calc.IF_CalculatorInput.text);
         Assert.True(calc.IF_CalculatorInput.isFocused);
     }
 

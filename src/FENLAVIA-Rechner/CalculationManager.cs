@@ -833,10 +833,11 @@ public class CalculationManager : MonoBehaviour
             {
                 return;
             }
+            int caret = IF_CalculatorInput.caretPosition;
             IF_CalculatorInput.text = IF_CalculatorInput.text.Remove(IF_CalculatorInput.caretPosition -1, 1);
-            if (IF_CalculatorInput.caretPosition < IF_CalculatorInput.text.Length)
+            if (caret <= IF_CalculatorInput.text.Length)
             {
-                IF_CalculatorInput.caretPosition = IF_CalculatorInput.caretPosition - 1;
+                IF_CalculatorInput.caretPosition = caret - 1;
             }
         }
         else
