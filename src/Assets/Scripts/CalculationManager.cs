@@ -9,7 +9,7 @@ using Color = UnityEngine.Color;
 
 public class CalculationManager : MonoBehaviour
 {
-    private string e = "Error";
+    private string errorText = "Error";
     public enum CalculationTypes
     {
         None,
@@ -190,7 +190,7 @@ public class CalculationManager : MonoBehaviour
     private Result GetValue(TMP_InputField IF)
     {
         errorInIF = false;
-        if (IF.text.Length == 0 || IF.text == "Error")
+        if (IF.text.Length == 0 || IF.text == errorText)
         {
             return new Result(0, false);
         }
@@ -200,7 +200,7 @@ public class CalculationManager : MonoBehaviour
     private void SetText (TMP_InputField IF, Result value)
     {
         if (givenValues.Contains(IF) || !IF.interactable) GetValue(IF); // Dreieck und Kreis: der Fehler gehört zu dem Feld, in dem er steht
-        IF.text = errorInIF ? e : value.s;
+        IF.text = errorInIF ? errorText : value.s;
     }
 
     private void ClearIF(params TMP_InputField[] IField)
@@ -516,7 +516,7 @@ public class CalculationManager : MonoBehaviour
         };
         lineare_Funktion.CalculateLineareFunktion();
 
-        IF_nullstelleLinF.text = (lineare_Funktion.xo.hasValue ? lineare_Funktion.xo.d.ToString() : e);
+        IF_nullstelleLinF.text = (lineare_Funktion.xo.hasValue ? lineare_Funktion.xo.d.ToString() : errorText);
 
         if (lineare_Funktion.monotonie == LineareFunktion.Monotonie.steigend && lineare_Funktion.m.hasValue)
         {
@@ -526,8 +526,8 @@ public class CalculationManager : MonoBehaviour
         {
             txt_monotonie.SetText("fallend");
         }
-        IF_anstieg.text = (lineare_Funktion.m.hasValue ? lineare_Funktion.m.d.ToString() : e);
-        IF_achsenabschnitt.text = (lineare_Funktion.n.hasValue ? lineare_Funktion.n.d.ToString() : e);
+        IF_anstieg.text = (lineare_Funktion.m.hasValue ? lineare_Funktion.m.d.ToString() : errorText);
+        IF_achsenabschnitt.text = (lineare_Funktion.n.hasValue ? lineare_Funktion.n.d.ToString() : errorText);
     }
     public void CalculateKoordinateLineareFunktion()
     {
@@ -594,14 +594,14 @@ public class CalculationManager : MonoBehaviour
 
         quadratische_Funktion.CalculateQuadratischeFunktion();
 
-        IF_StreckungQuadrAllg.text = (quadratische_Funktion.a.hasValue ? quadratische_Funktion.a.s : e);
-        IF_StreckungQuadrScheitelpunkt.text = (quadratische_Funktion.a.hasValue ? quadratische_Funktion.a.s : e);
-        IF_dQuadr.text = (quadratische_Funktion.d.hasValue ? quadratische_Funktion.d.s : e);
-        IF_eQuadr.text = (quadratische_Funktion.e.hasValue ? quadratische_Funktion.e.s : e);
-        IF_bQuadr.text = (quadratische_Funktion.b.hasValue ? quadratische_Funktion.b.s : e);
-        IF_cQuadr.text = (quadratische_Funktion.c.hasValue ? quadratische_Funktion.c.s : e);
-        IF_Nullstelle1Quadr.text = (quadratische_Funktion.xo1.hasValue ? quadratische_Funktion.xo1.s : e);
-        IF_Nullstelle2Quadr.text = (quadratische_Funktion.xo2.hasValue ? quadratische_Funktion.xo2.s : e);
+        IF_StreckungQuadrAllg.text = (quadratische_Funktion.a.hasValue ? quadratische_Funktion.a.s : errorText);
+        IF_StreckungQuadrScheitelpunkt.text = (quadratische_Funktion.a.hasValue ? quadratische_Funktion.a.s : errorText);
+        IF_dQuadr.text = (quadratische_Funktion.d.hasValue ? quadratische_Funktion.d.s : errorText);
+        IF_eQuadr.text = (quadratische_Funktion.e.hasValue ? quadratische_Funktion.e.s : errorText);
+        IF_bQuadr.text = (quadratische_Funktion.b.hasValue ? quadratische_Funktion.b.s : errorText);
+        IF_cQuadr.text = (quadratische_Funktion.c.hasValue ? quadratische_Funktion.c.s : errorText);
+        IF_Nullstelle1Quadr.text = (quadratische_Funktion.xo1.hasValue ? quadratische_Funktion.xo1.s : errorText);
+        IF_Nullstelle2Quadr.text = (quadratische_Funktion.xo2.hasValue ? quadratische_Funktion.xo2.s : errorText);
         
         bool tiefpunktBool = quadratische_Funktion.Extrempunkt.ContainsKey(QuadratischeFunktion.Extrema.Tiefpunkt); // gibt es einen Tiefpunkt gibt es auch nur einen, somit muss ich keinen weiteren Bool anlegen
         if(tiefpunktBool && quadratische_Funktion.Extrempunkt.Count == 1)
@@ -952,7 +952,7 @@ public class CalculationManager : MonoBehaviour
             }
             if (errorInIF)
             {
-                IF_Einheiten_rechts.text = e;
+                IF_Einheiten_rechts.text = errorText;
             }
         }
 
@@ -996,7 +996,7 @@ public class CalculationManager : MonoBehaviour
 
             if (errorInIF)
             {
-                IF_Einheiten_links.text = e;
+                IF_Einheiten_links.text = errorText;
             }
         }
 

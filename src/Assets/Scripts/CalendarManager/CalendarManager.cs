@@ -663,7 +663,7 @@ public class CalendarManager : MonoBehaviour
 
 
 
-            EventData eventDatakkk = CalendarEvent.NewEvent(ev.Id, ev.Summary,
+            EventData eventData = CalendarEvent.NewEvent(ev.Id, ev.Summary,
                 ev.Description, ev.ColorId,
                 ev.Start.Date, ev.Start.DateTime,
                 ev.End.Date, ev.End.DateTime,
@@ -671,7 +671,7 @@ public class CalendarManager : MonoBehaviour
                 ev.HtmlLink, ev.Location);
 
             CalendarEvent calEv = element.gameObject.AddComponent<CalendarEvent>();
-            calEv.eventData = eventDatakkk;
+            calEv.eventData = eventData;
             element.GetComponent<Button>().onClick.AddListener(() => { OpenEventInformation(Calendar.ConvertToEventData(calEv)); });
 
 
