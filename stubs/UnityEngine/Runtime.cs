@@ -135,12 +135,6 @@ namespace UnityEngine
         }
     }
 
-    public struct Resolution
-    {
-        public int width;
-        public int height;
-    }
-
     public static class Screen
     {
         public static int width { get; private set; } = 960;

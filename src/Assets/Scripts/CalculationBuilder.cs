@@ -39,7 +39,7 @@ internal class CalculationBuilder {
         behaviour.StartCoroutine(RefreshLayouts());
     }
     public TMP_InputField InstantiateInput(string deutsch, string englisch, float height = 45, string placeholder = "") {
-        label.text = LanguageManager.SetText(deutsch, englisch).Replace("<sm>", "<smallcaps>").Replace("</sm>", "</smallcaps>"); ;
+        label.text = LanguageManager.SetText(deutsch, englisch).Replace("<sm>", "<smallcaps>").Replace("</sm>", "</smallcaps>");
         label.GetComponent<RectTransform>().sizeDelta = new Vector2(0, height);
         label.color = AppearanceManager.SetColor(Color.black, Color.white);
         input.text = placeholder;

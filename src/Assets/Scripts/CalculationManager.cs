@@ -701,7 +701,7 @@ public class CalculationManager : MonoBehaviour
                     //identify the add character location
                     if (inputChars[i] != lastInputChar[i])
                     {
-                        if (inputChars[i] == Convert.ToChar("(") && IF_CalculatorInput.caretPosition == i)
+                        if (inputChars[i] == '(' && IF_CalculatorInput.caretPosition == i)
                         {
                             lastInput = IF_CalculatorInput.text.Insert(i+1, ")");
                             IF_CalculatorInput.text = IF_CalculatorInput.text.Insert(i+1, ")");
@@ -758,7 +758,7 @@ public class CalculationManager : MonoBehaviour
                 {
                     if (inputChars[i] != lastInputChar[i])
                     {
-                        if (lastInputChar[i] == Convert.ToChar("(") && inputChars[i] == Convert.ToChar(")"))
+                        if (lastInputChar[i] == '(' && inputChars[i] == ')')
                         {
                             lastInput = IF_CalculatorInput.text.Remove(i,1);
                             IF_CalculatorInput.text = IF_CalculatorInput.text.Remove(i, 1);
@@ -898,7 +898,7 @@ public class CalculationManager : MonoBehaviour
 
         foreach (string val in UnitConverter.UnitCategories_string_array)
         {
-            options1.Add(new TMP_Dropdown.OptionData { text = val.ToString() });
+            options1.Add(new TMP_Dropdown.OptionData { text = val });
         }
         drop_Einheiten_Kategorien.ClearOptions();
         drop_Einheiten_Kategorien.AddOptions(options1);
@@ -1014,25 +1014,25 @@ public class CalculationManager : MonoBehaviour
             case UnitConverter.UnitCategories.Strecke:
                 foreach (string val in UnitConverter.weg_string_array)
                 {
-                    options.Add(new TMP_Dropdown.OptionData { text = val.ToString() });
+                    options.Add(new TMP_Dropdown.OptionData { text = val });
                 }
                 break;
             case UnitConverter.UnitCategories.Flaeche:
                 foreach (string val in UnitConverter.flaeche_string_array)
                 {
-                    options.Add(new TMP_Dropdown.OptionData { text = val.ToString() });
+                    options.Add(new TMP_Dropdown.OptionData { text = val });
                 }
                 break;
             case UnitConverter.UnitCategories.Volumen:
                 foreach (string val in UnitConverter.volumen_string_array)
                 {
-                    options.Add(new TMP_Dropdown.OptionData { text = val.ToString() });
+                    options.Add(new TMP_Dropdown.OptionData { text = val });
                 }
                 break;
             case UnitConverter.UnitCategories.Geschwindigkeit:
                 foreach (string val in UnitConverter.geschwindigkeit_string_array)
                 {
-                    options.Add(new TMP_Dropdown.OptionData { text = val.ToString() });
+                    options.Add(new TMP_Dropdown.OptionData { text = val });
                 }
                 break;
         }
@@ -1051,14 +1051,11 @@ public class CalculationManager : MonoBehaviour
 
     public void SwapUnits()
     {
-        double temp1 = UnitConverterResult2;
-        double temp2 = UnitConverterResult1;
-        UnitConverterResult1 = temp1;
-        UnitConverterResult2 = temp2;
-        string resultLeft;
-        string resultRight;
-        IF_Einheiten_links.text = resultLeft =  Math.Round(UnitConverterResult1, digits).ToString();
-        IF_Einheiten_rechts.text = resultRight = Math.Round(UnitConverterResult2, digits).ToString();
+        double temp = UnitConverterResult1;
+        UnitConverterResult1 = UnitConverterResult2;
+        UnitConverterResult2 = temp;
+        IF_Einheiten_links.text = Math.Round(UnitConverterResult1, digits).ToString();
+        IF_Einheiten_rechts.text = Math.Round(UnitConverterResult2, digits).ToString();
         int unitLeft = drop_Einheit_links.value;
         drop_Einheit_links.value = drop_Einheit_rechts.value;
         drop_Einheit_rechts.value = unitLeft;

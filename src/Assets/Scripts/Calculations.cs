@@ -271,11 +271,11 @@ internal class QuadratischeFunktion {
             }
             if (e.hasValue && d.hasValue && a.d > 0)
             {
-                Extrempunkt[Extrema.Tiefpunkt] = new Punkt(new Result(d.d, true), e);
+                Extrempunkt[Extrema.Tiefpunkt] = new Punkt(d, e);
             }
             if (e.hasValue && d.hasValue && a.d < 0)
             {
-                Extrempunkt[Extrema.Hochpunkt] = new Punkt(new Result(d.d, true), e);
+                Extrempunkt[Extrema.Hochpunkt] = new Punkt(d, e);
             }
         }
         if (!a.hasValue || a.d == 0)

@@ -130,8 +130,7 @@ public class Calculator {
                     args.Result = Permutation(new Result(args.Parameters[0].Evaluate()).i, new Result(args.Parameters[1].Evaluate()).i).s;
                 Debug.Log("Result: " + args.Result);
             };
-            Result result = new Result(expression.Evaluate());
-            return result;
+            return new Result(expression.Evaluate());
         } catch {
             CalculationManager.errorInIF = true;
             return new Result(0);
@@ -210,12 +209,10 @@ public class Calculator {
         return new Result(Math.Abs(value));
     }
     public static Result Random(int max, int min = 0, bool ints = true) {
-        System.Random ran = random;
-
         if (ints)
-            return new Result(ran.Next(min, max));
+            return new Result(random.Next(min, max));
         else
-            return new Result(ran.NextDouble().ToString());
+            return new Result(random.NextDouble().ToString());
     }
     public static Result Factorial(int value) {
         double finalValue = 1;

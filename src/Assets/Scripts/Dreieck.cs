@@ -163,7 +163,7 @@ class Dreieck {
                 if (A == 0 && c != 0 && b != 0)
                     A = c * b / 2;
 
-                //Utmod
+                //Umfang
 
                 if (u == 0 && c != 0 && b != 0 && a != 0)
                     u = a + c + b;

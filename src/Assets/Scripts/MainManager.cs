@@ -322,8 +322,8 @@ public class MainManager : MonoBehaviour
             {
                 string version = (await client.DownloadStringTaskAsync("https://updates.example/SchoolApp/Data/version.txt")).Trim();
 
-                string[] currentVersion = Application.version.Split(Convert.ToChar("."));
-                string[] downloadedVersion = version.Split(Convert.ToChar("."));
+                string[] currentVersion = Application.version.Split('.');
+                string[] downloadedVersion = version.Split('.');
 
                 for (int i = 0; i < currentVersion.Length; i++)
                 {

@@ -12,8 +12,7 @@ public class Passwort
     {
         using (WebClient wc = new WebClient())
         {
-            var json = wc.DownloadString(url);
-            return json;
+            return wc.DownloadString(url);
         }
     }
 

@@ -331,13 +331,11 @@ public class SettingsManager : MonoBehaviour
     {
         if (fullscreen)
         {
-            Resolution fullHd = new Resolution { width = 1920, height = 1080 };
-            SetResolution(fullHd.width, fullHd.height, fullscreen);
+            SetResolution(1920, 1080, fullscreen);
         }
         else
         {
-            Resolution fullHd = new Resolution { width = 960, height = 540};
-            SetResolution(fullHd.width, fullHd.height, fullscreen);
+            SetResolution(960, 540, fullscreen);
         }
         AccountManager.settings.userdata.fullScreen = fullscreen;
         AccountManager.Settings.Save(AccountManager.Settings.Type.userdata);

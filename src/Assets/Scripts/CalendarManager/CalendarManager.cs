@@ -320,7 +320,7 @@ public class CalendarManager : MonoBehaviour
 
         public static DateTime ConvertToDateTime(string date)
         {
-            string[] split = date.Split(Convert.ToChar("-"));
+            string[] split = date.Split('-');
             return new DateTime(int.Parse(split[0]), int.Parse(split[1]), int.Parse(split[2]));
         }
         public static string ConvertToTime(DateTime dateTime)
